@@ -1,0 +1,31 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata.Builders;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using Newtonsoft.Json;
+using FenbeRen.Outbox.Core;
+using FenbeRen.Zero.Core;
+
+namespace FenbeRen.Outbox.DAL;
+
+/// <summary>
+/// Maps OutboxMessage; the provider is kept for provider-specific conversions.
+/// </summary>
+public class OutboxMessageEntityTypeConfiguration : IEntityTypeConfiguration<OutboxMessage>
+{
+    private readonly string provider;
+
+    public OutboxMessageEntityTypeConfiguration(string provider)
+    {
+        this.provider = provider;
+    }
+
+    /// <summary>
+    /// Ignores reference loops so cyclic payloads serialize without throwing.
+    /// </summary>
+    static JsonSerializerSettings jsonSerializerSettings = new()
+    {
+        ReferenceLoopHandling = ReferenceLoopHandling.Ignore
+    };
+
+
+}
