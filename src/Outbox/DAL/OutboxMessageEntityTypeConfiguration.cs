@@ -27,5 +27,23 @@ public class OutboxMessageEntityTypeConfiguration : IEntityTypeConfiguration<Out
         ReferenceLoopHandling = ReferenceLoopHandling.Ignore
     };
 
+    public void Configure(EntityTypeBuilder<OutboxMessage> builder)
+    {
+        builder.ToTable("fenberen_outbox_message");
+
+        // The same provider rule as ProcessedOutboxMessageEntityTypeConfiguration.
+        if (provider.Contains("Sqlite", StringComparison.OrdinalIgnoreCase))
+        {
+            builder.Property(d => d.OccurredOn).HasConversion<long>(ValueConverters.DateTiemOffsetToBinaryConverter);
+        }
+        else
+        {
+            builder.Property(d => d.OccurredOn).HasConversion(ValueConverters.ZeroOffsetDateTimeOffsetValueConverter);
+        }
+
+        builder.Property(d => d.Data).HasConversion(new ValueConverter<object, string>(
+            src => JsonConvert.SerializeObject(src, jsonSerializerSettings),
+            dst => JsonConvert.DeserializeObject(dst, jsonSerializerSettings)));
+    }
 
 }

@@ -1,0 +1,6 @@
+namespace FenbeRen.Outbox.Core;
+
+public interface IOutboxMessageRepo
+{
+    Task<IList<OutboxMessage>> ListTopAsync(int limit);
+}

@@ -1,0 +1,6 @@
+namespace FenbeRen.Zero.Core;
+
+public interface IEntity<TKey>
+{
+    TKey Id { get; }
+}
