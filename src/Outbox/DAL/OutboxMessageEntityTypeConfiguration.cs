@@ -34,7 +34,7 @@ public class OutboxMessageEntityTypeConfiguration : IEntityTypeConfiguration<Out
         // The same provider rule as ProcessedOutboxMessageEntityTypeConfiguration.
         if (provider.Contains("Sqlite", StringComparison.OrdinalIgnoreCase))
         {
-            builder.Property(d => d.OccurredOn).HasConversion<long>(ValueConverters.DateTiemOffsetToBinaryConverter);
+            builder.Property(d => d.OccurredOn).HasConversion<long>(ValueConverters.DateTimeOffsetToBinaryConverter);
         }
         else
         {

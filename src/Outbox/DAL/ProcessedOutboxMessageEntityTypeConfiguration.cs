@@ -21,8 +21,8 @@ public class ProcessedOutboxMessageEntityTypeConfiguration : IEntityTypeConfigur
         if (_provider.Contains("Sqlite", StringComparison.OrdinalIgnoreCase)){
             // Dates are stored as long values on SQLite, so comparisons such as OccurredOn <
             // threshold run on numbers.
-            builder.Property(d=>d.OccurredOn).HasConversion<long>(ValueConverters.DateTiemOffsetToBinaryConverter);
-            builder.Property(d=>d.ProcessedAt).HasConversion<long>(ValueConverters.DateTiemOffsetToBinaryConverter);
+            builder.Property(d=>d.OccurredOn).HasConversion<long>(ValueConverters.DateTimeOffsetToBinaryConverter);
+            builder.Property(d=>d.ProcessedAt).HasConversion<long>(ValueConverters.DateTimeOffsetToBinaryConverter);
         }else{
             // Values are shifted to offset zero before saving, so stored rows share one offset and
             // compare by instant.
