@@ -3,7 +3,6 @@ using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using Newtonsoft.Json;
 using FenbeRen.Outbox.Core;
-using FenbeRen.Zero.Core;
 
 namespace FenbeRen.Outbox.DAL;
 
